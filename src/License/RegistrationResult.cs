@@ -1,0 +1,7 @@
+namespace License
+{
+    public enum RegistrationResult
+    {
+        SUCCESS = 0, WRONGSERIAL, TIMEOUT
+    }
+}
