@@ -481,7 +481,8 @@ namespace LicenseNS
         /// <returns>Number of days left until license time constraint is exceeded.</returns>
         public int getDaysLeft()
         {
-            double daysDiff = TOTAL_DAYS_OF_TRIAL - DateTime.Now.Subtract(getActivationDate()).TotalDays;
+            DateTime activationDate = getActivationDate();
+            double daysDiff = TOTAL_DAYS_OF_TRIAL - DateTime.Now.Subtract(activationDate).TotalDays;
             return (int)Math.Ceiling(daysDiff);
         }
 
