@@ -22,6 +22,11 @@ namespace System.Management
 
         internal static ManagementObject[] Instances(string className)
         {
+            if (className.Equals("win32_networkadapterconfiguration", StringComparison.OrdinalIgnoreCase))
+                return Directory.GetDirectories("/sys/class/net").Where(dir => Path.GetFileName(dir) != "lo")
+                    .Select(dir => new ManagementObject("MacAddress", File.ReadAllText(Path.Combine(dir, "address")).Trim().ToUpperInvariant()))
+                    .ToArray();
+
             string machineID = File.ReadAllText("/etc/machine-id").Trim().ToUpperInvariant();
 
             switch (className.ToLowerInvariant())
@@ -32,10 +37,6 @@ namespace System.Management
                     return new[] { new ManagementObject("VolumeSerialNumber", machineID.Substring(0, 8)) };
                 case "win32_baseboard":
                     return new[] { new ManagementObject("SerialNumber", machineID) };
-                case "win32_networkadapterconfiguration":
-                    return Directory.GetDirectories("/sys/class/net").Where(dir => Path.GetFileName(dir) != "lo")
-                        .Select(dir => new ManagementObject("MacAddress", File.ReadAllText(Path.Combine(dir, "address")).Trim().ToUpperInvariant()))
-                        .ToArray();
             }
 
             throw new ArgumentException("Not answered by this stand-in: " + className);
